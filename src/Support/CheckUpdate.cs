@@ -1,0 +1,135 @@
+using System;
+using System.Windows;
+using Syteto.SQLTester.Support.Comm;
+using System.Reflection;
+using Syteto.SQLTester.Support.UI;
+using Syteto.SQLTester.UI;
+
+namespace Syteto.SQLTester.Support
+{
+    class CheckUpdate
+    {
+        private const string RequestURL = "http://vendor.example/WSupport/CheckUpdate.rq";
+
+        private static int ProductID = 2;
+
+        public static string ProductPageURL = "http://vendor.example/Product~SqlTester";
+
+        public static void CheckForVersionUpdate()
+        {
+            lock (locker)
+            {
+                if (workigThread == null)
+                {
+                    workigThread = new System.Threading.Thread(DoTheCheck);
+                    workigThread.IsBackground = true;
+                    workigThread.Start();
+                }
+            }
+        }
+
+        static readonly object locker = new object();
+
+        static System.Threading.Thread workigThread;
+
+        /// <summary>
+        /// Will be null if failed to check.
+        /// </summary>
+        public static bool? IsNewerVersionAvaliable;
+
+        public static string NewerVersion;
+
+        /// <summary>
+        /// Can be null if everything remains OK.
+        /// </summary>
+        public static EventHandler<EventArgs> OnCheckCompleted = null;
+        
+        static void DoTheCheck()
+        {
+                string installationKey = License.InstallationKey;
+                string licenseKeyHash = License.LicenseKey;
+
+                string version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+
+                string Params = string.Format("productID={0}&version={1}&installationKey={2}&licenceKeyHash={3}",
+                    ProductID, version, installationKey, licenseKeyHash);
+
+                HTTP.POST(RequestURL, Params, null, CheckResponseReceived, CheckErrorReceived);
+        }
+
+        static void CheckResponseReceived(HTTPResponse response)
+        {
+            JSONObject json = new JSONObject(response.ResponseText);
+
+            JSONObject latest = json["LatestVersion"];
+            if (latest != null)
+            {
+                string newestVersion = latest["Version"].Str;
+                if (newestVersion != null)
+                {
+                    string thisVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                    
+                    NewerVersion = newestVersion;
+
+                    bool isNewerVersion = IsVersionNever(newestVersion, thisVersion);
+
+                    // We need an abnormal style of the statement below. This is because in some cases Type Inference cannot be used.
+                    if (isNewerVersion)
+                        IsNewerVersionAvaliable = true;
+                    else
+                        IsNewerVersionAvaliable = false;
+
+                    if (OnCheckCompleted != null)
+                    {
+                        OnCheckCompleted(null, null);
+                    }
+                }
+            }
+ 
+        }
+
+        static void CheckErrorReceived(HTTPFailure failure)
+        {
+        }
+
+        /// <summary>
+        /// Returns true if a is later version than b, false otherwise. 
+        /// Versions can have different number of terms. 
+        /// If any is empty (null or empty string) - always fales returned.
+        /// </summary>
+        /// <param name="a"></param>
+        /// <param name="b"></param>
+        /// <returns></returns>
+		public static bool IsVersionNever(string a, string b)
+        {
+            if (string.IsNullOrEmpty(a) || string.IsNullOrEmpty(b))
+            {
+                return false;
+            }
+            string[] termsA = a.Split('.');
+            string[] termsB = b.Split('.');
+            for (int i = 0; i < termsA.Length && i < termsB.Length; i++)
+            {
+                string termA = termsA[i].ToLowerInvariant().Trim();
+                string termB = termsB[i].ToLowerInvariant().Trim();
+                // Now pad them so that will make is sensible string comparison.
+                termA = termA.PadLeft(10, '0');
+                termB = termB.PadLeft(10, '0');
+
+                int compareResult = String.Compare(termA, termB);
+                if (compareResult > 0)
+                {
+                    return true;
+                }
+                else if (compareResult < 0)
+                {
+                    // It a is ealier.
+                    return false;
+                }
+            }
+            
+            return false;
+        }
+ 
+    }
+}

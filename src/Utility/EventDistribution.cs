@@ -1,0 +1,4 @@
+namespace Syteto.SQLTester.Utility
+{
+    public delegate void SubscribedEventDelegate(object sender, EventDetailsArgs e);
+}
