@@ -7,6 +7,7 @@ namespace Syteto.SQLTester.PDFExport
     using System.Collections.Generic;
     using System.Drawing;
     using System.IO;
+    using Brushes = PdfSharp.Drawing.XBrushes;
 
     public class PDF : IDisposable
     {

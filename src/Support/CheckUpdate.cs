@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using Syteto.SQLTester.Support.Comm;
 using System.Reflection;
-using Syteto.SQLTester.Support.UI;
 using Syteto.SQLTester.UI;
 
 namespace Syteto.SQLTester.Support

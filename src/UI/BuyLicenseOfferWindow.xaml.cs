@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Syteto.SQLTester;
-using Syteto.SQLTester.Support.DAL;
 using Syteto.SQLTester.Support.Comm;
 
 

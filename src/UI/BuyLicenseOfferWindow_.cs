@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using Syteto.SQLTester.Support;
-using Syteto.SQLTester.Support.UI.Platform;
-using Syteto.SQLTester.Support.UI;
 
 namespace Syteto.SQLTester.UI
 {

@@ -5,7 +5,6 @@ using Syteto.SQLTester.UI.TestCaseDetailsParts;
 using Syteto.SQLTester.UI.TestCaseDetailsParts.ConditionForms;
 using Syteto.SQLTester.DataModel;
 using Syteto.SQLTester.DataModel.CheckTypes;
-using Syteto.WPFExtensions;
 using Syteto.SQLTester.UI.TestPlanParts;
 
 namespace Syteto.SQLTester.UI

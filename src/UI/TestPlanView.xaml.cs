@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Syteto.SQLTester.Support.DAL;
 using Syteto.SQLTester.DataModel;
-using Syteto.WPFExtensions;
 
 namespace Syteto.SQLTester.UI
 {

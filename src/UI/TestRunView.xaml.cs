@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Syteto.SQLTester.UI.TestPlanParts;
-using Syteto.SQLTester.Support.DAL;
 using Syteto.SQLTester.DataModel;
-using Syteto.WPFExtensions;
 
 namespace Syteto.SQLTester.UI
 {

@@ -124,7 +124,7 @@ namespace Syteto.SQLTester.UI.TestCaseDetailsParts
 		
 		public Visibility SecondParameterVisibility {
 			get { 
-				if(this.check.CheckOperator == CheckValueOperator.None ||
+				if(this.check.CheckOperator == CheckValueOperator.Null ||
 				   this.check.CheckOperator == CheckValueOperator.NotNull) 
 				{ return Visibility.Hidden; } 
 				else 
