@@ -32,6 +32,8 @@ namespace Syteto.SQLTester
     /// </summary>
     private void Application_Startup(object sender, StartupEventArgs e)
     {
+      // The per-user folder holds the preferences, installation key and licence files.
+      System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Syteto"));
       UserPreferences = new UserPreferences();
       License = new Support.License();
     }
