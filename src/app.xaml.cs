@@ -36,6 +36,8 @@ namespace Syteto.SQLTester
       System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Syteto"));
       UserPreferences = new UserPreferences();
       License = new Support.License();
+      if (UserPreferences.CheckForUpdates)
+        Support.CheckUpdate.CheckForVersionUpdate();
     }
 
     // start a session

@@ -53,7 +53,9 @@ namespace Syteto.SQLTester.Support
                 string Params = string.Format("productID={0}&version={1}&installationKey={2}&licenceKeyHash={3}",
                     ProductID, version, installationKey, licenseKeyHash);
 
-                HTTP.POST(RequestURL, Params, null, CheckResponseReceived, CheckErrorReceived);
+                // The SQLTESTER_UPDATE_URL setting, when set, points the check at another service.
+                string url = Environment.GetEnvironmentVariable("SQLTESTER_UPDATE_URL");
+                HTTP.POST(string.IsNullOrEmpty(url) ? RequestURL : url, Params, null, CheckResponseReceived, CheckErrorReceived);
         }
 
         static void CheckResponseReceived(HTTPResponse response)
