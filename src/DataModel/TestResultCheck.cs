@@ -30,9 +30,11 @@ namespace Syteto.SQLTester.DataModel
             NegativeOutcomeResult = copyFrom.NegativeOutcomeResult;
         }
 
+        /// <summary>
+        /// Each check type sets its own CheckType after this, so the stored type is not read here.
+        /// </summary>
         protected TestResultCheck(XmlNode xml)
         {
-            CheckType = CheckConditionTypeUtility.GetByName(xml.GetString("Type"));
             CheckValueOperator op;
             if (Enum.TryParse(xml.GetString("Operator"), true, out op))
                 CheckOperator = op;

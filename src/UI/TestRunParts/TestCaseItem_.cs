@@ -81,7 +81,6 @@ namespace Syteto.SQLTester.UI.TestRunParts
         /// </summary>
         internal static void ReadRows(IDataReader reader, TestCaseResult result)
         {
-            var rows = new List<Dictionary<string, object>>();
             while (reader.Read())
             {
                 var row = new Dictionary<string, object>();
@@ -89,10 +88,9 @@ namespace Syteto.SQLTester.UI.TestRunParts
                 {
                     row[reader.GetName(i).Trim().ToLowerInvariant()] = reader.IsDBNull(i) ? null : reader.GetValue(i);
                 }
-                rows.Add(row);
+                result.rowsData.Add(row);
             }
-            result.rowsData = rows;
-            result.dataRowsCount = rows.Count;
+            result.dataRowsCount = result.rowsData.Count;
         }
 
         /// <summary>
