@@ -112,9 +112,9 @@ namespace Syteto.SQLTester
 
       // Loading goes into a separate object, so if Load throws, App.TestPlan still refers to the
       // previous plan.
-      TestPlan.OnChanged -= TestPlanChanged; // avoid memory leak, temporarily
       var testPlan = new TestPlan();
       testPlan.Load(filePathName);
+      TestPlan.OnChanged -= TestPlanChanged; // avoid memory leak, temporarily
       TestPlan = testPlan; // drops the old one
       TestPlan.OnChanged += TestPlanChanged;
       TestPlanChanged(null, null); // fake call, as we are changed the object

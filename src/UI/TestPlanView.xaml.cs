@@ -1,10 +1,11 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using Syteto.SQLTester.DataModel;
 
 namespace Syteto.SQLTester.UI
 {
-    public partial class TestPlanView : UserControl
+    public partial class TestPlanView : UserControl, IDisposable
     {
         #region Constructors...
         
@@ -26,5 +27,10 @@ namespace Syteto.SQLTester.UI
         }
         
         #endregion // Properties...
+
+        public void Dispose()
+        {
+            DC.Dispose();
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace Syteto.SQLTester.UI
     /// <summary>
     /// Holds one item per case in App.TestPlan.Items, with at most one selected.
     /// </summary>
-    public class TestPlanView_ : UIControllerBase
+    public class TestPlanView_ : UIControllerBase, IDisposable
     {
         #region Public attributes...
 
@@ -28,6 +28,19 @@ namespace Syteto.SQLTester.UI
         }
         
         #endregion // Constructors...
+
+        /// <summary>
+        /// Stops listening to plan changes, so a replaced view no longer rebuilds or selects.
+        /// </summary>
+        public void Dispose()
+        {
+            App.OnTestPlanChanged -= TestPlanChanged;
+            foreach (var it in TestCaseItems)
+            {
+                it.Dispose();
+            }
+        }
+
 		#region Private functions...
 
 		/// <summary>
