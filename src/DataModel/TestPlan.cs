@@ -237,6 +237,11 @@ namespace Syteto.SQLTester.DataModel
             
             foreach (TestCase item in items)
             {
+                // A case with no key yet, as AddNewTestCase leaves it, takes no part.
+                if (string.IsNullOrEmpty(item.Key))
+                {
+                    continue;
+                }
                 var l = item.Key.ToUpperInvariant()[0];
                 if (l > lastLetter)
                 {
@@ -249,7 +254,7 @@ namespace Syteto.SQLTester.DataModel
                 var number = 0;
                 // The number is everything from the first digit onward; keys with no digit keep 0
                 // and are ignored.
-                var start = item.Key.IndexOfAny(new char[] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9' });
+                var start = (item.Key ?? "").IndexOfAny(new char[] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9' });
                 if (start >= 0 && !int.TryParse(item.Key.Substring(start), out number))
                 {
                         // A non-numeric tail, as in "A12x", becomes -1 and so never raises

@@ -112,6 +112,10 @@ namespace Syteto.SQLTester.PDFExport
             if (CurY >= (MaxY - blockHeight))
             {
                 NewPage();
+                // The block moves to the top of the new page, and the old page's graphics are gone.
+                r.Y = CurY + 14;
+                tf = new XTextFormatter(gfx);
+                tf.Alignment = XParagraphAlignment.Justify;
             }
             
             XBrush backgroudBrush =
@@ -192,7 +196,12 @@ namespace Syteto.SQLTester.PDFExport
 
         public void Dispose()
         {
+            if (gfx != null)
+            {
+                gfx.Dispose();
+            }
             document.Save(fileName);
+            document.Dispose();
         }
 
         public void PrintTextLeftAligned(XFont font, XBrush brush, string text, double x0, double y0)

@@ -8,7 +8,7 @@ namespace Syteto.SQLTester.Support
 {
     class CheckUpdate
     {
-        private const string RequestURL = "http://vendor.example/WSupport/CheckUpdate.rq";
+        private const string RequestURL = "https://vendor.example/WSupport/CheckUpdate.rq";
 
         private static int ProductID = 2;
 
@@ -109,10 +109,10 @@ namespace Syteto.SQLTester.Support
             }
             string[] termsA = a.Split('.');
             string[] termsB = b.Split('.');
-            for (int i = 0; i < termsA.Length && i < termsB.Length; i++)
+            for (int i = 0; i < termsA.Length || i < termsB.Length; i++)
             {
-                string termA = termsA[i].ToLowerInvariant().Trim();
-                string termB = termsB[i].ToLowerInvariant().Trim();
+                string termA = (i < termsA.Length ? termsA[i] : "0").ToLowerInvariant().Trim();
+                string termB = (i < termsB.Length ? termsB[i] : "0").ToLowerInvariant().Trim();
                 // Now pad them so that will make is sensible string comparison.
                 termA = termA.PadLeft(10, '0');
                 termB = termB.PadLeft(10, '0');

@@ -102,14 +102,17 @@ namespace Syteto.SQLTester.UI
         {
             get
             {
-                string connectionString = string.Format("Data Source={0};Initial Catalog={1};{2};Connection Timeout=6000"
-                    , dbServer, dbName
-                    , isWindowsAuthentication
-                        ? "Integrated Security=True;Trusted_Connection=True;"
-                        : string.Format("User Id={0};Password={1};", dbLogin, dbPassword)
-                 );
+                // The builder quotes each value, so a ';', '=' or quote in it stays part of that value.
+                var builder = new SqlConnectionStringBuilder { DataSource = dbServer ?? "", InitialCatalog = dbName ?? "", ConnectTimeout = 6000 };
+                if (isWindowsAuthentication)
+                    builder.IntegratedSecurity = true;
+                else
+                {
+                    builder.UserID = dbLogin ?? "";
+                    builder.Password = dbPassword ?? "";
+                }
 
-                return connectionString;
+                return builder.ConnectionString;
             }
         }
 
@@ -168,6 +171,7 @@ namespace Syteto.SQLTester.UI
             MainWindow main = new MainWindow();
             main.ShowActivated = true;
             main.Show();
+            Support.CheckUpdate.OnCheckCompleted -= UpdateCheckCompleted;
             Syteto.SQLTester.UI.Login.Instance.Close();
         }
 

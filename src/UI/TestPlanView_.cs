@@ -59,8 +59,12 @@ namespace Syteto.SQLTester.UI
                     {
                         selectedTestCase = it.TestCase;
                     }
-                    it.OnSelected -= ItemSelected;
                 }
+            }
+            foreach (var it in TestCaseItems)
+            {
+                it.OnSelected -= ItemSelected;
+                it.Dispose();
             }
             TestCaseItems.Clear();
             foreach (var it in App.TestPlan.Items)

@@ -210,6 +210,7 @@ namespace Syteto.SQLTester.UI
                 string selectSql = "SELECT\n  [DBModule]\n, MAX([ScriptFileName]) AS [Version]\nFROM [DBModuleVersion]\nGROUP BY [DBModule]\nORDER BY [DBModule] ASC";
                 var command = App.DbConnection.CreateCommand();
                 command.CommandText = selectSql;
+                using (command)
                 using (var reader = command.ExecuteReader())
                 {
                     if (reader != null)

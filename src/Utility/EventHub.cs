@@ -132,10 +132,12 @@ namespace Syteto.SQLTester.Utility
 					evt = EventHub.Items[uniKey];
 				}
 			}
-			if(evt != null && evt.OnFire != null)
+			// Read once, so a handler removed on another thread cannot leave a null to call.
+			EventHandler<EventDetailsArgs> onFire = evt != null ? evt.OnFire : null;
+			if(onFire != null)
 			{
 				EventDetailsArgs args = new EventDetailsArgs(eventKey);
-				evt.OnFire(sender, args);
+				onFire(sender, args);
 			}
 		}
 	}

@@ -93,6 +93,8 @@ namespace Syteto.SQLTester.Tests
             var b = plan.AddNewTestCase();
             b.Key = "B0010";
             plan.AddNewTestCase().Key = "A12x";
+            plan.AddNewTestCase();
+            plan.AddNewTestCase().Key = "";
             Assert.Equal("B0011", plan.GetNewTestCaseKey());
 
             Assert.False(plan.IsUniqueKey("b0010", null));

@@ -28,7 +28,7 @@ namespace Syteto.SQLTester.DataModel.CheckTypes
             get
             {
                 return String.Format(
-                      "Returns {0}{1} rows of data?"
+                      "Returns {0} {1} rows of data?"
                     , CheckOperator.ToString()
                     , IntA);
             }

@@ -11,7 +11,7 @@ namespace Syteto.SQLTester.Support.Comm
         public static string URLEncode(string str)
         {
             if (str != null)
-                return WebUtility.HtmlEncode(str);
+                return WebUtility.UrlEncode(str);
             return null;
         }
 
@@ -19,7 +19,7 @@ namespace Syteto.SQLTester.Support.Comm
         public static string URLDecode(string str)
         {
             if (str != null)
-                return WebUtility.HtmlDecode(str);
+                return WebUtility.UrlDecode(str);
             return null;
         }
 

@@ -82,7 +82,7 @@ namespace Syteto.SQLTester.Support.Comm
                     req.ProtocolVersion = HttpVersion.Version10;
                     req.Method = "POST";
                     req.ContentType = "application/x-www-form-urlencoded";
-                    req.ContentLength = post.Length;
+                    req.ContentLength = System.Text.Encoding.UTF8.GetByteCount(post);
 
                     if (!string.IsNullOrEmpty(sessionId))
                     {

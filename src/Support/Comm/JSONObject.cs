@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -155,7 +156,7 @@ namespace Syteto.SQLTester.Support.Comm
                     if (ValueType == JSONValueType.JSON && ValueDictionary != null)
                     {
                         if (ValueDictionary.ContainsKey(key))
-                            return (JSONObject)ValueDictionary[key];
+                            return (JSONObject)ValueDictionary[key] ?? NullValue;
                     }
                 }
                 return NullValue;
@@ -174,7 +175,7 @@ namespace Syteto.SQLTester.Support.Comm
                 if (ValueType == JSONValueType.ARRAY && ValueArray != null)
                 {
                     if (index >= 0 && index < ValueArray.Count)
-                        return (JSONObject)ValueArray[index];
+                        return (JSONObject)ValueArray[index] ?? NullValue;
                 }
                 return NullValue;
             }
@@ -400,7 +401,7 @@ namespace Syteto.SQLTester.Support.Comm
                         double ret = 0;
                         try
                         {
-                            ret = double.Parse(ValueString);
+                            ret = double.Parse(ValueString, CultureInfo.InvariantCulture);
                         }
                         catch (Exception)
                         {
@@ -627,6 +628,8 @@ namespace Syteto.SQLTester.Support.Comm
 
                 while (pos < strInput.Length && "}],".IndexOf(strInput[pos]) < 0)
                     strValue += strInput[pos++];
+                // Spaces and line breaks before the next , } or ] are not part of the value.
+                strValue = strValue.TrimEnd();
 
                 if (strValue.Equals("true"))
                 {
@@ -646,7 +649,7 @@ namespace Syteto.SQLTester.Support.Comm
                         ValueDouble = 0;
                         try
                         {
-                            ValueDouble = double.Parse(strValue);
+                            ValueDouble = double.Parse(strValue, CultureInfo.InvariantCulture);
                         }
                         catch (Exception)
                         {
@@ -663,6 +666,9 @@ namespace Syteto.SQLTester.Support.Comm
                         }
                         catch (Exception)
                         {
+                            // Beyond the int range the number is kept as a long.
+                            if (long.TryParse(strValue, out ValueLong))
+                                ValueType = JSONValueType.LONG;
                         }
                     }
                 }
@@ -714,6 +720,16 @@ namespace Syteto.SQLTester.Support.Comm
                 if (ch == '\\' && pos < strInput.Length)
                 {
                     ch = strInput[pos++];
+                    // \uXXXX, as ExportString writes control characters, and the one-letter escapes.
+                    int code;
+                    if (ch == 'u' && pos + 4 <= strInput.Length
+                        && int.TryParse(strInput.Substring(pos, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out code))
+                    {
+                        ch = (char)code;
+                        pos += 4;
+                    }
+                    else if ("bfnrt".IndexOf(ch) >= 0)
+                        ch = "\b\f\n\r\t"["bfnrt".IndexOf(ch)];
                     ValueString = ValueString + ch;
                 }
                 else
@@ -1195,6 +1211,15 @@ namespace Syteto.SQLTester.Support.Comm
                     }
                 }
             }
+            else if (newValues.ValueType == JSONValueType.ARRAY)
+            {
+                ValueType = JSONValueType.ARRAY;
+                ValueArray = newValues.ValueArray;
+                ValueString = null;
+                ValueDictionary = null;
+            }
+            else if (newValues.ValueType == JSONValueType.STRING)
+                SetValue(newValues.ValueString); // as stored, not URL decoded
             else
                 SetValue(newValues.GetValue());
         }
@@ -1216,7 +1241,7 @@ namespace Syteto.SQLTester.Support.Comm
                 case JSONValueType.LONG:
                     return this.ValueLong.ToString();
                 case JSONValueType.DOUBLE:
-                    return this.ValueDouble.ToString();
+                    return this.ValueDouble.ToString(CultureInfo.InvariantCulture);
                 case JSONValueType.STRING:
                     if (ValueString != null)
                         return "\"" + ExportString(this.ValueString) + "\"";
@@ -1254,7 +1279,7 @@ namespace Syteto.SQLTester.Support.Comm
         private string GenerateStringFromDictionary()
         {
             if (ValueDictionary == null || ValueDictionary.Count <= 0)
-                return null;
+                return "{}";
 
             StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, object> valPair in ValueDictionary)
