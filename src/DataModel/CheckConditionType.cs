@@ -1,7 +1,7 @@
 namespace Syteto.SQLTester.DataModel
 {
     /// <summary>
-    /// Condition type that is expectedto be met as expression evaluates.
+    /// Condition type that is expected to be met as expression evaluates.
     /// </summary>
     public enum CheckConditionType
     {

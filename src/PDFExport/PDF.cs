@@ -28,7 +28,7 @@ namespace Syteto.SQLTester.PDFExport
         XFont fontArial14b = new XFont("Arial", 14, XFontStyle.Bold);
         XFont fontTimes9bold = new XFont("Times New Roman", 9, XFontStyle.Bold);
         XFont fontCourier12bold = new XFont("Courier New", 12, XFontStyle.Bold);
-        XFont fontWindgdings20 = new XFont("Wingdings", 20, XFontStyle.Regular);
+        XFont fontWingdings20 = new XFont("Wingdings", 20, XFontStyle.Regular);
 
         XPen penGray1 = new XPen(XColors.Gray, 0.25);
         int PageIndex;
@@ -118,12 +118,12 @@ namespace Syteto.SQLTester.PDFExport
                 tf.Alignment = XParagraphAlignment.Justify;
             }
             
-            XBrush backgroudBrush =
+            XBrush backgroundBrush =
                 item.IsExecuted ?
                     item.IsPass ? XBrushes.Azure : XBrushes.LightGoldenrodYellow
                 : XBrushes.LightGray;
 
-            gfx.DrawRectangle(backgroudBrush, MinX, CurY, page.Width - 2 * MinX - 20, blockHeight);
+            gfx.DrawRectangle(backgroundBrush, MinX, CurY, page.Width - 2 * MinX - 20, blockHeight);
 
             PrintTextLeftAligned(fontCourier12bold, Brushes.Black, item.TestCase.Key, MinX + 2, CurY + 2);
             PrintTextLeftAligned(fontArial10b, Brushes.Black, item.TestCase.Name, MinX + 60, CurY + 2);
@@ -150,7 +150,7 @@ namespace Syteto.SQLTester.PDFExport
                           ;
 
 
-                PrintTextLeftAligned(fontWindgdings20, sensCheckResultColor, sensCheckResultMark, page.Width - MinX - 15, CurY);
+                PrintTextLeftAligned(fontWingdings20, sensCheckResultColor, sensCheckResultMark, page.Width - MinX - 15, CurY);
 
                 if (!String.IsNullOrEmpty(errorMsg))
                 {

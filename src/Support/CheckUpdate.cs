@@ -18,23 +18,23 @@ namespace Syteto.SQLTester.Support
         {
             lock (locker)
             {
-                if (workigThread == null)
+                if (workingThread == null)
                 {
-                    workigThread = new System.Threading.Thread(DoTheCheck);
-                    workigThread.IsBackground = true;
-                    workigThread.Start();
+                    workingThread = new System.Threading.Thread(DoTheCheck);
+                    workingThread.IsBackground = true;
+                    workingThread.Start();
                 }
             }
         }
 
         static readonly object locker = new object();
 
-        static System.Threading.Thread workigThread;
+        static System.Threading.Thread workingThread;
 
         /// <summary>
         /// Will be null if failed to check.
         /// </summary>
-        public static bool? IsNewerVersionAvaliable;
+        public static bool? IsNewerVersionAvailable;
 
         public static string NewerVersion;
 
@@ -72,13 +72,13 @@ namespace Syteto.SQLTester.Support
                     
                     NewerVersion = newestVersion;
 
-                    bool isNewerVersion = IsVersionNever(newestVersion, thisVersion);
+                    bool isNewerVersion = IsVersionNewer(newestVersion, thisVersion);
 
                     // We need an abnormal style of the statement below. This is because in some cases Type Inference cannot be used.
                     if (isNewerVersion)
-                        IsNewerVersionAvaliable = true;
+                        IsNewerVersionAvailable = true;
                     else
-                        IsNewerVersionAvaliable = false;
+                        IsNewerVersionAvailable = false;
 
                     if (OnCheckCompleted != null)
                     {
@@ -96,12 +96,12 @@ namespace Syteto.SQLTester.Support
         /// <summary>
         /// Returns true if a is later version than b, false otherwise. 
         /// Versions can have different number of terms. 
-        /// If any is empty (null or empty string) - always fales returned.
+        /// If any is empty (null or empty string) - always false returned.
         /// </summary>
         /// <param name="a"></param>
         /// <param name="b"></param>
         /// <returns></returns>
-		public static bool IsVersionNever(string a, string b)
+		public static bool IsVersionNewer(string a, string b)
         {
             if (string.IsNullOrEmpty(a) || string.IsNullOrEmpty(b))
             {
@@ -124,7 +124,7 @@ namespace Syteto.SQLTester.Support
                 }
                 else if (compareResult < 0)
                 {
-                    // It a is ealier.
+                    // If a is earlier.
                     return false;
                 }
             }

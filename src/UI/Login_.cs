@@ -179,7 +179,7 @@ namespace Syteto.SQLTester.UI
         {
             get
             {
-                if (Support.CheckUpdate.IsNewerVersionAvaliable == true)
+                if (Support.CheckUpdate.IsNewerVersionAvailable == true)
                     return Visibility.Visible;
                 else
                     return Visibility.Collapsed;

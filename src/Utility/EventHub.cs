@@ -29,7 +29,7 @@ namespace Syteto.SQLTester.Utility
     internal class EventDispatcher
     {
 		/// <summary>
-		/// Unique key assocated with this custom Event
+		/// Unique key associated with this custom Event
 		/// </summary>
         public String EventKey;
 		/// <summary>

@@ -30,7 +30,7 @@ namespace Syteto.SQLTester.Tests
                 CheckUpdate.CheckForVersionUpdate();
 
                 Assert.True(completed.Wait(TimeSpan.FromSeconds(30)));
-                Assert.True(CheckUpdate.IsNewerVersionAvaliable);
+                Assert.True(CheckUpdate.IsNewerVersionAvailable);
                 Assert.Equal("99.0.0.0", CheckUpdate.NewerVersion);
             }
         }
@@ -74,13 +74,13 @@ namespace Syteto.SQLTester.Tests
         [Fact]
         public void VersionsCompareTermByTermAsNumbers()
         {
-            Assert.True(CheckUpdate.IsVersionNever("1.10", "1.9"));
-            Assert.False(CheckUpdate.IsVersionNever("1.9", "1.10"));
-            Assert.True(CheckUpdate.IsVersionNever("2.0", "1.9.9.9"));
-            Assert.False(CheckUpdate.IsVersionNever("1.0.0.0", "1.0.0.0"));
-            Assert.True(CheckUpdate.IsVersionNever("1.0.0.5", "1.0"));
-            Assert.False(CheckUpdate.IsVersionNever("", "1.0"));
-            Assert.False(CheckUpdate.IsVersionNever("1.0", null));
+            Assert.True(CheckUpdate.IsVersionNewer("1.10", "1.9"));
+            Assert.False(CheckUpdate.IsVersionNewer("1.9", "1.10"));
+            Assert.True(CheckUpdate.IsVersionNewer("2.0", "1.9.9.9"));
+            Assert.False(CheckUpdate.IsVersionNewer("1.0.0.0", "1.0.0.0"));
+            Assert.True(CheckUpdate.IsVersionNewer("1.0.0.5", "1.0"));
+            Assert.False(CheckUpdate.IsVersionNewer("", "1.0"));
+            Assert.False(CheckUpdate.IsVersionNewer("1.0", null));
         }
     }
 }

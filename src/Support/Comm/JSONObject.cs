@@ -136,7 +136,7 @@ namespace Syteto.SQLTester.Support.Comm
         private static JSONObject NullValue = new JSONObject();
 
         /// <summary>
-        /// Indexor used to access JSON object from dictionary by key
+        /// Indexer used to access JSON object from dictionary by key
         /// </summary>
         /// <param name="key">The dictionary key </param>
         /// <returns>The indexed JSON object</returns>

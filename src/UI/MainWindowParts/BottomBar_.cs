@@ -32,7 +32,7 @@ namespace Syteto.SQLTester.UI.MainWindowParts
         {
             get
             {
-                if (Support.CheckUpdate.IsNewerVersionAvaliable == true)
+                if (Support.CheckUpdate.IsNewerVersionAvailable == true)
                     return Visibility.Visible;
                 else
                     return Visibility.Collapsed;
