@@ -79,9 +79,9 @@ namespace Syteto.SQLTester.PDFExport
             PrintLabelAndValue(fontArial10b, Brushes.Black, fontArial10, Brushes.Black, "Database", App.DBName, 30, 80);
             if (databaseModuleVersions != null)
             {
-                foreach (var dbMV_ in databaseModuleVersions)
+                foreach (var moduleVersion in databaseModuleVersions)
                 {
-                    PrintLabelAndValue(fontArial9, Brushes.Gray, fontArial9, Brushes.Gray, string.Empty, string.Format("\"{0}\" ver. [{1}]", dbMV_.DBModule, dbMV_.Version), 30, 80);
+                    PrintLabelAndValue(fontArial9, Brushes.Gray, fontArial9, Brushes.Gray, string.Empty, string.Format("\"{0}\" ver. [{1}]", moduleVersion.DBModule, moduleVersion.Version), 30, 80);
                 }
             }
 
@@ -136,13 +136,13 @@ namespace Syteto.SQLTester.PDFExport
             {
                 PrintTextLeftAligned(fontArial9, Brushes.Black, item.TimeElapsed, page.Width - 2 * MinX - 30, CurY + 2);
 
-                string sensCheckResultMark =
+                string checkResultMark =
                     item.IsExecuted ?
                               item.IsPass ? "\x00fe"
                                           : "\x00fd"
                           : string.Empty;
 
-                XSolidBrush sensCheckResultColor =
+                XSolidBrush checkResultColor =
                     item.IsExecuted ?
                               item.IsPass ? XBrushes.DarkGreen
                                           : XBrushes.DarkRed
@@ -150,7 +150,7 @@ namespace Syteto.SQLTester.PDFExport
                           ;
 
 
-                PrintTextLeftAligned(fontWingdings20, sensCheckResultColor, sensCheckResultMark, page.Width - MinX - 15, CurY);
+                PrintTextLeftAligned(fontWingdings20, checkResultColor, checkResultMark, page.Width - MinX - 15, CurY);
 
                 if (!String.IsNullOrEmpty(errorMsg))
                 {

@@ -74,11 +74,7 @@ namespace Syteto.SQLTester.Support
 
                     bool isNewerVersion = IsVersionNewer(newestVersion, thisVersion);
 
-                    // We need an abnormal style of the statement below. This is because in some cases Type Inference cannot be used.
-                    if (isNewerVersion)
-                        IsNewerVersionAvailable = true;
-                    else
-                        IsNewerVersionAvailable = false;
+                    IsNewerVersionAvailable = isNewerVersion;
 
                     if (OnCheckCompleted != null)
                     {

@@ -68,8 +68,8 @@ namespace Syteto.SQLTester.UI
         d.Dispose();
 
       // switch to specified view
-      var newbie = Activator.CreateInstance(t) as UIElement;
-      panPage.Child = newbie;
+      var newView = Activator.CreateInstance(t) as UIElement;
+      panPage.Child = newView;
 
       // fire up shared event to let content know about mode switch
       EventHub.FireEvent(this, "ModeSwitched");

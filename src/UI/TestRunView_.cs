@@ -255,8 +255,7 @@ namespace Syteto.SQLTester.UI
                 {
                     this.NotifyPropertyChange("ProgressTotal,ProgressCurrent,ProgressText,ProgressColor");
 
-                    var _outcome = item.Run();
-                    outcome = _outcome;
+                    outcome = item.Run();
                     progressIndex++;
 
                     if (outcome != CheckOutcome.ConditionPassed)
@@ -333,7 +332,7 @@ namespace Syteto.SQLTester.UI
             }
 
             writer.SaveStringValue("WindowsUser", App.UserName.ToString());
-            writer.SaveStringValue("MachineName", System.Environment.MachineName.ToString());
+            writer.SaveStringValue("MachineName", System.Environment.MachineName);
 
             writer.SaveStringValue("TestPlanFileName", this.TestPlanFileText);
             writer.SaveStringValue("DatabaseServer", App.DBServer);

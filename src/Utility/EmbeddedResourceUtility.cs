@@ -12,18 +12,18 @@ namespace Syteto.SQLTester.Utility
 		public static String GetEmbeddedResourceText(String resourcePath)
 		{
 			String contents = null;
-			Assembly assm = Assembly.GetExecutingAssembly();
-			Stream resrs = assm.GetManifestResourceStream(resourcePath);
-			if(resrs != null)
+			Assembly assembly = Assembly.GetExecutingAssembly();
+			Stream resourceStream = assembly.GetManifestResourceStream(resourcePath);
+			if(resourceStream != null)
 			{
-				StreamReader reader = new StreamReader(resrs);
+				StreamReader reader = new StreamReader(resourceStream);
 				try
 				{
 					contents = reader.ReadToEnd();
 				}
 				finally
 				{
-					reader.Close(); resrs.Close();
+					reader.Close(); resourceStream.Close();
 				}
 			}
 			return contents;

@@ -61,8 +61,8 @@ namespace Syteto.SQLTester.DataModel.CheckTypes
             double valueFloat = 0;
             if (!string.IsNullOrEmpty(valueStr))
             {
-                int.TryParse(valueStr.Trim(), out valueInt);
-                double.TryParse(valueStr.Trim(), out valueFloat);
+                int.TryParse(valueStr, out valueInt);
+                double.TryParse(valueStr, out valueFloat);
                 // Example: "3.7" fails the int parse, so valueInt becomes 3 while valueFloat stays
                 // 3.7.
                 if (valueFloat != 0 && valueInt == 0)

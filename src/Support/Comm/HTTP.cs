@@ -37,7 +37,7 @@ namespace Syteto.SQLTester.Support.Comm
 
                     if (!String.IsNullOrEmpty(sessionId))
                     {
-                        req.Headers["Cookie"] = "" + String.Format("{0}={1}", "JSESSIONID", sessionId);
+                        req.Headers["Cookie"] = String.Format("{0}={1}", "JSESSIONID", sessionId);
                     }
                 }
                 catch (Exception ex)
@@ -86,7 +86,7 @@ namespace Syteto.SQLTester.Support.Comm
 
                     if (!string.IsNullOrEmpty(sessionId))
                     {
-                        req.Headers["Cookie"] = "" + String.Format("{0}={1}", "JSESSIONID", sessionId);
+                        req.Headers["Cookie"] = String.Format("{0}={1}", "JSESSIONID", sessionId);
                     }
                 }
                 catch (Exception ex)

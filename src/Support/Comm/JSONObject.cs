@@ -301,7 +301,7 @@ namespace Syteto.SQLTester.Support.Comm
                     case JSONValueType.BOOL:
                         return ValueBool ? 1 : 0;
                     case JSONValueType.INT:
-                        return (long)ValueInt;
+                        return ValueInt;
                     case JSONValueType.LONG:
                         return ValueLong;
                     case JSONValueType.DOUBLE:
@@ -391,9 +391,9 @@ namespace Syteto.SQLTester.Support.Comm
                     case JSONValueType.BOOL:
                         return ValueBool ? 1 : 0;
                     case JSONValueType.INT:
-                        return (double)ValueInt;
+                        return ValueInt;
                     case JSONValueType.LONG:
-                        return (double)ValueLong;
+                        return ValueLong;
                     case JSONValueType.DOUBLE:
                         return ValueDouble;
                     case JSONValueType.STRING:

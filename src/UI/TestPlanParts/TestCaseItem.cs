@@ -61,9 +61,8 @@ namespace Syteto.SQLTester.UI.TestPlanParts
         /// </summary>
         private void txtName_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            var DC = this.DC as TestCaseItem_;
             if (DC != null)
-                this.DC.SetSelected();
+                DC.SetSelected();
         }
 
         /// <summary>

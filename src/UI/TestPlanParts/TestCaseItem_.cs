@@ -87,7 +87,7 @@ namespace Syteto.SQLTester.UI.TestPlanParts
             }
         }
 
-        Syteto.SQLTester.DataModel.TestCase testCase;
+        TestCase testCase;
 
         static TestCaseItem_ selectedItem;
 
